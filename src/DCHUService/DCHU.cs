@@ -7,7 +7,7 @@ namespace DCHUService
     /// Thin wrappers over the native DCHU library; most app-setting fields live on page 6 at fixed
     /// byte offsets.
     /// </summary>
-    class DCHU
+    public class DCHU
     {
         [DllImport("InsydeDCHU.dll")]
         static extern int GetDCHU_Data_Integer(int command, ref int data);

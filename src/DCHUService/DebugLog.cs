@@ -2,7 +2,7 @@ using System.Diagnostics;
 
 namespace DCHUService
 {
-    class DebugLog
+    public class DebugLog
     {
 
         public static bool IsOutLogSourceExist()
