@@ -100,7 +100,7 @@ namespace DCHUService
         {
             byte[] returnArray = new byte[4];
             // The setting offsets in use are 32 (flag), 33, 37, 41, 49, 61, 65 and 69 (4 bytes
-            // each), 53–60 (per-core bytes) and 73–75.
+            // each), 53–60 (per-core bytes) and 73–74.
             ReadAppSettings(6, 33, 4, ref returnArray[0]);
             return BitConverter.ToInt32(returnArray, 0);
         }
@@ -367,8 +367,7 @@ namespace DCHUService
         public static void SetGraphicsVoltage(int voltage)
         {
             byte[] SendArray = BitConverter.GetBytes(voltage);
-            // Writes to offset 75, while GetGraphicsVoltage reads offset 69.
-            WriteAppSettings(6, 75, 4, ref SendArray[0]);
+            WriteAppSettings(6, 69, 4, ref SendArray[0]);
         }
 
 
