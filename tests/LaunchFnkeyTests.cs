@@ -27,9 +27,13 @@ namespace Tests
         [Fact]
         public void LaunchesFnKeyOnceWhenItsPackageIsInstalled()
         {
+            // Other processes come and go while LaunchFnkey looks for FnKey.
+            Process others = Start("bash", "-c \"while true; do /bin/true; done\"");
             Process start = Start("bash", "start.sh");
 
-            Assert.True(start.WaitForExit(60000));
+            bool exited = start.WaitForExit(60000);
+            others.Kill();
+            Assert.True(exited);
             string[] trace = Messages("OutLog");
             Assert.StartsWith("LaunchFnKey.exe, version=", trace[0]);
             Assert.Equal(new[] { "LaunchFnKey.exe, Desktop not ready", "LaunchFnKey.exe, IsFnKeyInstalled=True, checkInstallCount=1", "LaunchFnKey.exe, Launch FnKey", "LaunchFnKey.exe, LaunchFnKey close" }, trace.Skip(1));

@@ -31,7 +31,10 @@ namespace DCHUService
                 // This replaces the 256-byte array, so only the 4 bytes of data are sent, in the
                 // machine's byte order.
                 ReturnBuffer = BitConverter.GetBytes(data);
-                SetDCHU_Data(command, ReturnBuffer, ReturnBuffer.Length);
+                if (SetDCHU_Data(command, ReturnBuffer, ReturnBuffer.Length) == 0)
+                {
+                    return 0;
+                }
                 DebugLog.WriteDbgLog2Outlog("DCHU Service, Set WMI=" + command + "  Data=" + data);
             }
             catch

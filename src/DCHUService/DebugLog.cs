@@ -30,6 +30,7 @@ namespace DCHUService
             // WriteEntry can throw if the source is registered to a different log, and this method
             // does not catch it.
             eventLog_OUT.WriteEntry(log);
+            eventLog_OUT.Dispose();
             return true;
         }
         /// <summary>
@@ -46,6 +47,7 @@ namespace DCHUService
             eventLog_IN.Source = "PowerBiosServerSource";
             eventLog_IN.Log = "PowerBiosServerLog";
             eventLog_IN.WriteEntry(log);
+            eventLog_IN.Dispose();
         }
     }
 }

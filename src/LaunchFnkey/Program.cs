@@ -163,10 +163,22 @@ namespace LaunchFnkey
             foreach (Process theprocess in processlist)
             {
                 // The name check is exact and case-sensitive, and only processes in the active
-                // console session count.
-                if (theprocess.ProcessName.ToString().Equals("FnKey") && theprocess.SessionId == sessionID)
+                // console session count. A process that exits after the list is taken can no
+                // longer be asked and is skipped. Each is released, so that the next pass reads its
+                // name anew and not the one it had while FnKey was still being started.
+                try
                 {
-                    return true;
+                    if (theprocess.ProcessName.ToString().Equals("FnKey") && theprocess.SessionId == sessionID)
+                    {
+                        return true;
+                    }
+                }
+                catch (InvalidOperationException)
+                {
+                }
+                finally
+                {
+                    theprocess.Dispose();
                 }
             }
 
