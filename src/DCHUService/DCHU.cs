@@ -27,11 +27,9 @@ namespace DCHUService
         {
             try
             {
-                byte[] ReturnBuffer = new byte[256];
-                // This replaces the 256-byte array, so only the 4 bytes of data are sent, in the
-                // machine's byte order.
-                ReturnBuffer = BitConverter.GetBytes(data);
-                if (SetDCHU_Data(command, ReturnBuffer, ReturnBuffer.Length) == 0)
+                // Only the 4 bytes of data are sent, in the machine's byte order.
+                byte[] SendArray = BitConverter.GetBytes(data);
+                if (SetDCHU_Data(command, SendArray, SendArray.Length) == 0)
                 {
                     return 0;
                 }
@@ -46,7 +44,7 @@ namespace DCHUService
     
         public static int GetDCHU_Data(int command, ref int data)
         {
-            return GetDCHU_Data_Integer(Convert.ToInt32(command), ref data);
+            return GetDCHU_Data_Integer(command, ref data);
         }
 
         public static int SetDCHU_Data(string strData)
@@ -250,7 +248,6 @@ namespace DCHUService
         {
             // Only the low byte of the int is written, so mode 256 is stored as 0.
             byte[] SendArray = BitConverter.GetBytes(mode);
-            byte[] returnArray = new byte[4];
             WriteAppSettings(6, 73, 1, ref SendArray[0]);
         }
 
