@@ -103,29 +103,27 @@ namespace LaunchFnkey
 
         static bool IsFnKeyInstalledFromPackageManager()
         {
-            string strOut = "\r\n";
             int retryCount = 0;
             bool isFnkeyInstalled = false;
 
-            PackageManager mPackageManager = new PackageManager();
-            IEnumerable<Windows.ApplicationModel.Package> mPackages = mPackageManager.FindPackagesForUser("");
+            PackageManager packageManager = new PackageManager();
+            IEnumerable<Windows.ApplicationModel.Package> packages = packageManager.FindPackagesForUser("");
 
             // An empty list is treated as "store not ready yet" and retried every second with no
             // limit.
-            while (mPackages.Count() == 0)
+            while (packages.Count() == 0)
             {
-                mPackages = mPackageManager.FindPackagesForUser("");
+                packages = packageManager.FindPackagesForUser("");
                 System.Threading.Thread.Sleep(1000);
                 DebugLog.WriteDbgLog2Outlog("LaunchFnKey.exe, Get Package Count= " + retryCount);
                 retryCount++;
             }
 
-            foreach (var p in mPackages)
+            foreach (var p in packages)
             {
-                strOut += p.Id.FamilyName.ToString() + "\r\n";
                 // Matches by substring on the package family name, so any family name containing
                 // this text counts as installed.
-                if (p.Id.FamilyName.ToString().Contains("CLEVOCO.FnhotkeysandOSD_6h6z29zh29qx0")) isFnkeyInstalled = true;
+                if (p.Id.FamilyName.Contains("CLEVOCO.FnhotkeysandOSD_6h6z29zh29qx0")) isFnkeyInstalled = true;
             }
 
             return isFnkeyInstalled;
@@ -168,7 +166,7 @@ namespace LaunchFnkey
                 // name anew and not the one it had while FnKey was still being started.
                 try
                 {
-                    if (theprocess.ProcessName.ToString().Equals("FnKey") && theprocess.SessionId == sessionID)
+                    if (theprocess.ProcessName.Equals("FnKey") && theprocess.SessionId == sessionID)
                     {
                         return true;
                     }
